@@ -1,0 +1,90 @@
+using CommunityToolkit.Maui.Core.Platform;
+using ZenveRia.Model;
+using ZenveRia.ViewModel;
+using Microsoft.Maui;
+namespace ZenveRia.View;
+
+public partial class SearchPage : ContentPage
+{
+	/// <summary>
+	/// The page takes its view model from the caller and uses it as BindingContext; every handler
+	/// below casts BindingContext back to SearchViewModel.
+	/// </summary>
+	public SearchPage(SearchViewModel viewModel)
+	{
+		InitializeComponent();
+		BindingContext = viewModel;
+	}
+
+	private async void Seacrh_Clicked(object sender, EventArgs e)
+	{
+
+		// The keyboard is hidden before the search command runs, after a 200 ms wait, only when it
+		// is showing.
+		if (searchText.IsSoftKeyboardShowing())
+		{
+			await Task.Delay(200);
+			await searchText.HideKeyboardAsync();
+		}
+	   ((BindingContext as SearchViewModel).GetSearchResultCommand).Execute(null);
+	}
+
+	private void PageList_Tapped(object sender, TappedEventArgs e)
+	{
+		try
+		{
+			((BindingContext as SearchViewModel).ListPageGenearteCommand).Execute(Convert.ToInt32(e.Parameter));
+
+		}
+		catch (Exception)
+		{
+
+		}
+	}
+
+	private void bookmark_Tapped(object sender, TappedEventArgs e)
+	{
+		try
+		{
+			var model = BindingContext as SearchViewModel;
+			// Rows are matched by Id from the tap's CommandParameter; if no row matches, report is
+			// null and the catch drops the tap.
+			var report = model.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
+			var image = sender as Image;
+			var bookMark = new Bookmark() { Report_Id = report.Report_Id };
+			// The icon and IsBookmarked flip before the command runs. Status carries the state
+			// before the tap: false when adding, true when removing.
+			if (!report.IsBookmarked)
+			{
+				bookMark.Status = false;
+				model.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
+				image.Source = ImageSource.FromFile("isbookmarked.png");
+			}
+			else
+			{
+				bookMark.Status = true;
+				image.Source = ImageSource.FromFile("isnotbookmarked.png");
+				model.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
+			}
+			((BindingContext as SearchViewModel).BookmarkCommand).Execute(bookMark);
+		}
+		catch (Exception)
+		{
+			return;
+		}
+
+	}
+	private void ListItem_Tapped(object sender, TappedEventArgs e)
+	{
+		try
+		{
+			var model = BindingContext as SearchViewModel;
+			var report = model.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
+			((BindingContext as SearchViewModel).SelectReportCommand).Execute(report);
+		}
+		catch (Exception)
+		{
+			return;
+		}
+	}
+}
