@@ -14,11 +14,9 @@ public partial class AppShell : Shell
         GlobalClass.AppShellViewModel = new AppShellViewModel();
         this.BindingContext = GlobalClass.AppShellViewModel;
         Routing.RegisterRoute(nameof(AppShell), typeof(AppShell));
-        Routing.RegisterRoute(nameof(MainPage), typeof(MainPage));
         // Lets MainPage also be reached with a trailing segment, as in "MainPage/42".
         Routing.RegisterRoute(nameof(MainPage) + "/{id}", typeof(MainPage));
         Routing.RegisterRoute(nameof(LoadingPage), typeof(LoadingPage));
-        Routing.RegisterRoute(nameof(LoginPage), typeof(LoginPage));
         Routing.RegisterRoute(nameof(LogOutPage), typeof(LogOutPage));
         Routing.RegisterRoute(nameof(AboutPage), typeof(AboutPage));
         Routing.RegisterRoute(nameof(RegisterPage), typeof(RegisterPage));

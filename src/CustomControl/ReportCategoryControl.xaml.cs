@@ -1,10 +1,29 @@
 using ZenveRia.Model;
+using ZenveRia.View;
 
 namespace ZenveRia.CustomControl;
 
 
 public partial class ReportCategoryControl : ContentView
 {
+    /// <summary>
+    /// The items shown under the strip (with ItemTemplate); selecting one runs SelectReportCommand.
+    /// </summary>
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(System.Collections.IEnumerable), typeof(ReportCategoryControl));
+    public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(ReportCategoryControl));
+    public static readonly BindableProperty SelectReportCommandProperty = BindableProperty.Create(nameof(SelectReportCommand), typeof(System.Windows.Input.ICommand), typeof(ReportCategoryControl));
+    public static readonly BindableProperty NoLifestyleProperty = BindableProperty.Create(nameof(NoLifestyle), typeof(bool), typeof(ReportCategoryControl), false);
+    public static readonly BindableProperty IsLoadingProperty = BindableProperty.Create(nameof(IsLoading), typeof(bool), typeof(ReportCategoryControl), false);
+
+    public System.Collections.IEnumerable ItemsSource { get => (System.Collections.IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
+    public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
+    public System.Windows.Input.ICommand SelectReportCommand { get => (System.Windows.Input.ICommand)GetValue(SelectReportCommandProperty); set => SetValue(SelectReportCommandProperty, value); }
+    /// <summary>
+    /// Shows the empty-plan message.
+    /// </summary>
+    public bool NoLifestyle { get => (bool)GetValue(NoLifestyleProperty); set => SetValue(NoLifestyleProperty, value); }
+    public bool IsLoading { get => (bool)GetValue(IsLoadingProperty); set => SetValue(IsLoadingProperty, value); }
+
     /// <summary>
     /// Negative values are ignored; others are matched as text against each item's AutomationId.
     /// </summary>

@@ -11,7 +11,7 @@ public partial class Tabs : ContentView
     }
     private async void Home_Clicked(object sender, TappedEventArgs e)
     {
-        await Shell.Current.GoToAsync($"MainPage", false);
+        await Shell.Current.GoToAsync($"//MainPage", false);
     }
 
     private async void Summary_Clicked(object sender, TappedEventArgs e)

@@ -5,7 +5,7 @@ namespace ZenveRia.Model;
 
 // You exclude the 'Extension' suffix when using in Xaml markup
 [ContentProperty(nameof(Text))]
-public class TranslateExtension : IMarkupExtension
+public class TranslateResxExtension : IMarkupExtension
 {
     /// <summary>
     /// Resource key looked up in the resx; a null key yields an empty string rather than a lookup.
@@ -34,7 +34,7 @@ public class LocalizationResourceManager : INotifyPropertyChanged
     /// <summary>
     /// Falls back to an empty byte array, not the key, when the resource is missing.
     /// </summary>
-    public object this[string resourceKey] => AppResources.ResourceManager.GetString(resourceKey, AppResources.Culture) ?? Array.Empty<byte>();
+    public object this[string resourceKey] => (object)AppResources.ResourceManager.GetString(resourceKey, AppResources.Culture) ?? Array.Empty<byte>();
 
     public void SetCulture(CultureInfo culture)
     {

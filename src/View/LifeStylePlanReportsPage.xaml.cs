@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Core;
 using ZenveRia.Model;
-using ZenveRia.Popup;
 using ZenveRia.ViewModel;
 using CommunityToolkit.Maui.Alerts;
 namespace ZenveRia.View;

@@ -19,7 +19,7 @@ public partial class ProfilePage : ContentPage
     {
         var picker = (Picker)sender;
         var selectedItem = (Ethnicity)picker.SelectedItem;
-        ((ProfileViewModel)this.BindingContext).Ethnicity_S_P = selectedItem.Id == 1;
+        ((ProfileViewModel)this.BindingContext).Ethnicity_S_P = selectedItem?.Id == 1;
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ public partial class RegisterPage : ContentPage
         var selected = (Model.Ethnicity)picker.SelectedItem;
         // Only the ethnicity with Id 1 shows the primary and secondary ethnicity pickers; any
         // other choice hides them.
-        vm.Ethnicity_S_P = selected.Id == 1;
+        vm.Ethnicity_S_P = selected?.Id == 1;
     }
 
     protected override bool OnBackButtonPressed()

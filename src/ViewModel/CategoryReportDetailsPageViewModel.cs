@@ -6,7 +6,6 @@ using CommunityToolkit.Mvvm.Input;
 using ZenveRia.CustomControl;
 using ZenveRia.Model;
 using ZenveRia.Services;
-using ZenveRia.Services.Interfaces;
 using ZenveRia.View;
 using System.Collections.ObjectModel;
 using Microsoft.Maui.ApplicationModel;

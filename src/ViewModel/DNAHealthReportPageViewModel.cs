@@ -105,7 +105,7 @@ namespace ZenveRia.ViewModel
         /// Visual Elements to use in Query Atribute
         /// </summary>
         [ObservableProperty]
-        public IEnumerable<VisualElement<SkiaSharpDrawingContext>>? _VisualElements;
+        public IEnumerable<LiveChartsCore.VisualElements.VisualElement>? _VisualElements;
 
         /// <summary>
         /// Needle to use in Query Atribute
@@ -445,7 +445,7 @@ namespace ZenveRia.ViewModel
                         // part of VisualElements, so it has to be created before this array.
                         Series = GaugeGenerator.BuildAngularGaugeSections(gaugeItems);
 
-                        VisualElements = new VisualElement<SkiaSharpDrawingContext>[]
+                        VisualElements = new LiveChartsCore.VisualElements.VisualElement[]
                         {
                         new AngularTicksVisual
                         {

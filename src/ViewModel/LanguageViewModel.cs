@@ -43,17 +43,21 @@ public partial class LanguageViewModel : BaseViewModel, IQueryAttributable
 
     #region Commands 
     [RelayCommand]
-    async void SellectLang()
+    async void SellectLang(string lang)
     {
         // Changes the culture before rebuilding the titles below, so they pick up the new
-        // language. The culture is not written to preferences here.
+        // language. The culture is saved as user_language, which the services send and the
+        // loading page restores.
+        Lang = lang;
         LocalizationResourceManager.Instance.SetCulture(new CultureInfo(Lang));
+        Preferences.Set("user_language", Lang);
+        GlobalClass.AppShellViewModel.SetMenuItemByChangeLang();
 
         PageSubTitle = $"{GlobalClass.CurrentProfile.Name} {GlobalClass.CurrentProfile.Family} - {AppResources.AccountId} {GlobalClass.CurrentProfile.IdNumber}";
         PageTitle = AppResources.LanguegeTitle;
 
         // Non-animated navigation to the main page once the language is applied.
-        await Shell.Current.GoToAsync("MainPage", false);
+        await Shell.Current.GoToAsync("//MainPage", false);
     }
     #endregion
 

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using ZenveRia.Model;
 using ZenveRia.Resources.Langueges;
 using ZenveRia.Services;
-using ZenveRia.SQLite;
 using ZenveRia.View;
 using ZenveRia.ViewModel;
 using Microsoft.Extensions.DependencyInjection;
@@ -932,7 +931,7 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
     {
         try
         {
-            await Shell.Current.GoToAsync($"MainPage", false);
+            await Shell.Current.GoToAsync($"//MainPage", false);
         }
         catch (Exception ex)
         {

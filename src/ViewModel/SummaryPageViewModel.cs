@@ -12,9 +12,7 @@ using LiveChartsCore.Drawing;
 using LiveChartsCore.SkiaSharpView.Painting;
 using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.Kernel.Sketches;
-using ZenveRia.View.ToolkitPopUpPage;
 using CommunityToolkit.Maui.Views;
-using ZenveRia.ViewModel.ToolkitPopUpViewModel;
 
 namespace ZenveRia.ViewModel;
 
