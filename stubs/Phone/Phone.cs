@@ -276,8 +276,8 @@ public class Phone
     }
 
     /// <summary>
-    /// A finger's tap: a button clicks, a check box or radio button checks, a list item is selected,
-    /// anything else runs its tap gestures (or its nearest tappable parent's).
+    /// A finger's tap: a button clicks, a check box or radio button checks, an item of a selectable
+    /// list is selected, anything else runs its tap gestures (or its nearest tappable parent's).
     /// </summary>
     public void Tap(string target)
     {
@@ -289,9 +289,9 @@ public class Phone
                 case Button button: button.SendClicked(); break;
                 case CheckBox checkBox: checkBox.IsChecked = !checkBox.IsChecked; break;
                 case RadioButton radio: radio.IsChecked = true; break;
-                case SelectableItemsView list when found.Kind == "item": list.SelectedItem = found.Item; break;
+                case SelectableItemsView list when found.Kind == "item" && list.SelectionMode != SelectionMode.None: list.SelectedItem = found.Item; break;
                 default:
-                    var view = found.Element as View;
+                    var view = found.Kind == "item" ? itemViews.GetOrCreateValue((ItemsView)found.Element)[found.Item] : found.Element as View;
                     while (view != null && !IsTappable(view)) view = view.Parent as View;
                     if (view == null) throw new ArgumentException($"\"{found.Text}\" takes no tap");
                     foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())

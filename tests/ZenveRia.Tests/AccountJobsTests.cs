@@ -69,7 +69,11 @@ public class AccountJobsTests(AppFixture app)
         Phone.Pick("Year", "1985");
         Phone.Tap("Male");
         Assert.Equal("Male", app.Service<RegisterViewModel>().Sex);
+        Phone.Pick("Ethnicity", "Mixed");
+        app.TapLast("Register");
+        Assert.Contains("Primary ethnicity: (none) [Mixed | Asian | European | African | Middle Eastern] [red border]", Phone.Screen());
         Phone.Pick("Ethnicity", "Asian");
+        Assert.DoesNotContain("Primary ethnicity", Phone.Screen());
         Phone.Type("Email", "ali@example.com");
         app.TapLast("Register");
         Assert.Contains("checkbox: [ ] [red border]", Phone.Screen());

@@ -43,6 +43,11 @@ public class AppFixture : IDisposable
     /// </summary>
     public void TapLast(string text) => Phone.Tap(Phone.Items().Last(i => i.Text == text).Number.ToString());
 
+    /// <summary>
+    /// Taps a page button of the screen's pager (shown with its colour where it has one).
+    /// </summary>
+    public void TapPage(int page) => Phone.Tap(Phone.Items().Last(i => i.Text == $"{page}" || i.Text.StartsWith($"{page} (")).Number.ToString());
+
     public T Run<T>(Func<T> func) => Phone.Loop.Invoke(func);
 
     public T Service<T>() => Phone.MauiApp.Services.GetRequiredService<T>();
