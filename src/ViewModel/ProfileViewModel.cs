@@ -126,7 +126,10 @@ public partial class ProfileViewModel : BaseViewModel, IQueryAttributable
         WeightMeasure_Id = SelectedMeasure_Weight?.Id,
     };
 
-    async Task GetProfileAsync()
+    /// <summary>
+    /// Loads the form: the signed-in profile's, or the register page's lists alone.
+    /// </summary>
+    protected async Task GetFormAsync(Func<Task<Register>> getForm, string method)
     {
         try
         {
@@ -137,13 +140,13 @@ public partial class ProfileViewModel : BaseViewModel, IQueryAttributable
                 await Shell.Current.DisplayAlert("No connectivity!", "Please check internet and try again.", "OK");
                 return;
             }
-            SetForm(await RegisterService.GetProfile());
+            SetForm(await getForm());
             IsLoading = false;
         }
         catch (Exception ex)
         {
             IsLoading = false;
-            await ToolsService.SaveError(new ErrorLog { ErrorMessage = ex.Message, page = this.ToString(), Method = "GetProfileAsync", Client = GlobalClass.CurrentProfile.UniqId });
+            await ToolsService.SaveError(new ErrorLog { ErrorMessage = ex.Message, page = this.ToString(), Method = method, Client = GlobalClass.CurrentProfile?.UniqId });
         }
     }
 
@@ -151,7 +154,7 @@ public partial class ProfileViewModel : BaseViewModel, IQueryAttributable
     {
         PageTitle = AppResources.ProfileTitle;
         PageSubTitle = $"{GlobalClass.CurrentProfile.Name} {GlobalClass.CurrentProfile.Family} - {AppResources.AccountId} {GlobalClass.CurrentProfile.IdNumber}";
-        await GetProfileAsync();
+        await GetFormAsync(RegisterService.GetProfile, "GetProfileAsync");
     }
 
     /// <summary>

@@ -21,27 +21,6 @@ public partial class RegisterViewModel : ProfileViewModel
         ShowMenu = false;
     }
 
-    async Task GetRegisterAsync()
-    {
-        try
-        {
-            IsLoading = true;
-            if (connectivity.NetworkAccess != NetworkAccess.Internet)
-            {
-                IsLoading = false;
-                await Shell.Current.DisplayAlert("No connectivity!", "Please check internet and try again.", "OK");
-                return;
-            }
-            SetForm(await RegisterService.GetRegister());
-            IsLoading = false;
-        }
-        catch (Exception ex)
-        {
-            IsLoading = false;
-            await ToolsService.SaveError(new ErrorLog { ErrorMessage = ex.Message, page = this.ToString(), Method = "GetRegisterAsync" });
-        }
-    }
-
     /// <summary>
     /// The lists load once; coming back from the terms keeps what was typed.
     /// </summary>
@@ -49,7 +28,7 @@ public partial class RegisterViewModel : ProfileViewModel
     {
         PageTitle = AppResources.RegisterTitle;
         if (EthnicityList.Count == 0)
-            await GetRegisterAsync();
+            await GetFormAsync(RegisterService.GetRegister, "GetRegisterAsync");
     }
 
     [RelayCommand]
