@@ -356,7 +356,7 @@ public class Phone
             this.alert = alert;
         }
 
-        public object GetService(Type serviceType) => serviceType == typeof(IKeyedServiceProvider) ? this : services.GetService(serviceType);
+        public object GetService(Type serviceType) => services.GetService(serviceType);
 
         public object GetKeyedService(Type serviceType, object serviceKey) =>
             AlertKey.Equals(serviceKey) && serviceType.IsInstanceOfType(alert) ? alert : ((IKeyedServiceProvider)services).GetKeyedService(serviceType, serviceKey);
