@@ -118,8 +118,6 @@ public class Phone
 
     public string Route => Loop.Invoke(() => Shell.Current.CurrentState.Location.ToString());
 
-    public Page CurrentPage => Loop.Invoke(() => Shell.Current.CurrentPage);
-
     /// <summary>
     /// The screen as text: the route, then what is visible on the page, or on the open flyout.
     /// </summary>
