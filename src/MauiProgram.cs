@@ -9,8 +9,8 @@ namespace ZenveRia;
 public static class MauiProgram
 {
 	/// <summary>
-	/// Builds the app. View models are singletons, so they keep CurrentLang and their lists between
-	/// visits; pages are transient, and each one built hands itself to its view model.
+	/// Builds the app. View models that compare CurrentLang are singletons, so they keep their lists
+	/// between visits; the register and terms forms start anew with each page, as pages are transient.
 	/// </summary>
 	public static MauiApp CreateMauiApp()
 	{
@@ -48,11 +48,12 @@ public static class MauiProgram
 		builder.Services.AddSingleton<MainPageViewModel>();
 		builder.Services.AddSingleton<MyAccountPageViewMode>();
 		builder.Services.AddSingleton<ProfileViewModel>();
-		builder.Services.AddSingleton<RegisterViewModel>();
 		builder.Services.AddSingleton<RiskViewModel>();
 		builder.Services.AddSingleton<SearchViewModel>();
 		builder.Services.AddSingleton<SummaryPageViewModel>();
-		builder.Services.AddSingleton<TermsViewModel>();
+
+		builder.Services.AddTransient<RegisterViewModel>();
+		builder.Services.AddTransient<TermsViewModel>();
 
 		builder.Services.AddTransient<AboutPage>();
 		builder.Services.AddTransient<BookmarkPage>();

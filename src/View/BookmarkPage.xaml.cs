@@ -43,22 +43,18 @@ public partial class BookmarkPage : ContentPage
         {
             var VM = BindingContext as BookmarkViewModel;
             var Item = VM.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-            var imgSrc = sender as Image;
             // Status carries the state before the toggle: false when adding a bookmark, true when
             // removing one.
             var Bookmark = new Bookmark { Report_Id = Item.Report_Id, };
             if (Item.IsBookmarked == false)
             {
                 Bookmark.Status = false;
-                // The flag is flipped on the list item itself, and the icon is set directly on the
-                // tapped Image as well.
+                // The flag is flipped on the list item itself; the bound icon follows it.
                 VM.CategoryReportDetailsList.Where(G => G.Id == Item.Id).First().IsBookmarked = true;
-                imgSrc.Source = ImageSource.FromFile("isbookmarked.png");
             }
             else if (Item.IsBookmarked == true)
             {
                 Bookmark.Status = true;
-                imgSrc.Source = ImageSource.FromFile("isnotbookmarked.png");
                 VM.CategoryReportDetailsList.Where(G => G.Id == Item.Id).First().IsBookmarked = false;
             }
             VM.BookmarkCommand.Execute(Bookmark);
@@ -122,6 +118,9 @@ public partial class BookmarkPage : ContentPage
                 // throws into the catch.
                 var Category = VM.Categories_JsustSummary.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault(); //find category
                 var imgSrc = sender as Image;
+                // Status carries the state before the toggle, as for report bookmarks: false when
+                // adding a bookmark, true when removing one.
+                var Bookmark = new Bookmark { CustomCategory_Id = Category.Id, Status = Category.IsBookmerked };
                 if (Category.IsBookmerked == false)
                 {
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = true;
@@ -134,9 +133,7 @@ public partial class BookmarkPage : ContentPage
                     imgSrc.Source = ImageSource.FromFile("isnotbookmarked.svg");
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = false;
                 }
-                // Unlike report bookmarks, only CustomCategory_Id is set here and Status is left
-                // at its default.
-                VM.BookmarkCommand.Execute(new Bookmark { CustomCategory_Id = Category.Id });
+                VM.BookmarkCommand.Execute(Bookmark);
             }
             catch
             {

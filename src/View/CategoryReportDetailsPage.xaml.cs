@@ -48,6 +48,19 @@ public partial class CategoryReportDetailsPage : ContentPage
     }
 
     /// <summary>
+    /// A details page pushed over this one pointed them at itself; back here, they point at this
+    /// page again.
+    /// </summary>
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+        var vm = (CategoryReportDetailsPageViewModel)BindingContext;
+        vm.CurrentPage = this;
+        GlobalClass.CategoryReportDetailsPage = this;
+        vm.Navbar = navbar;
+    }
+
+    /// <summary>
     /// Returning true consumes the hardware back press, so this page is never popped by it on
     /// Android; leaving it requires in-app navigation.
     /// </summary>
@@ -65,7 +78,6 @@ public partial class CategoryReportDetailsPage : ContentPage
             // swallowed by the empty catch, and an unknown Id gives null, which then fails at
             // report.Report_Id.
             var report = vm.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-            var selected = sender as Image;
 
             Bookmark bookmark = new Bookmark();
             bookmark.Report_Id = report.Report_Id;
@@ -75,14 +87,10 @@ public partial class CategoryReportDetailsPage : ContentPage
             {
                 bookmark.Status = false;
                 vm.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
-                // The icon is swapped directly because setting IsBookmarked alone is not shown to
-                // refresh the bound BookmarkImage.
-                selected.Source = ImageSource.FromFile("isbookmarked.png");
             }
             else
             {
                 bookmark.Status = true;
-                selected.Source = ImageSource.FromFile("isnotbookmarked.png");
                 vm.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
             }
             vm.BookmarkCommand.Execute(bookmark);

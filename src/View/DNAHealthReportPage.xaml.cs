@@ -127,7 +127,6 @@ public partial class DNAHealthReportPage : ContentPage
     {
         try
         {
-            var image = sender as Image;
             var vm = this.BindingContext as DNAHealthReportPageViewModel;
             // Indexing [0] throws when no recommendation has this Id; the catch below shows that
             // message to the user.
@@ -138,18 +137,16 @@ public partial class DNAHealthReportPage : ContentPage
                 Recommendation_Id = Convert.ToInt32(e.Parameter)
             };
             // Status carries the state before the tap: true when the recommendation was already in
-            // the lifestyle plan and is being taken out. The icon and IsLifeStyle are flipped here
-            // before the command runs.
+            // the lifestyle plan and is being taken out. IsLifeStyle, and with it the bound icon, is
+            // flipped here before the command runs.
             if(selRec.IsLifeStyle)
             {
                 lfObj.Status= true;
-                image.Source = "add.png";
                 selRec.IsLifeStyle = false;
             }
             else
             {
                 lfObj.Status = false;
-                image.Source = "added.png";
                 selRec.IsLifeStyle = true;
             }
             vm.LifeStyleCommand.Execute(lfObj);

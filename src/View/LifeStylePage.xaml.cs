@@ -26,7 +26,6 @@ public partial class LifeStylePage : ContentPage
     {
         try
         {
-            var image = (sender as Image);
             var vm = BindingContext as LifeStyleViewModel;
             // Throws when no recommendation has the tapped Id; the catch below shows it as an
             // alert.
@@ -37,13 +36,12 @@ public partial class LifeStylePage : ContentPage
 			if (recomm.IsLifeStyle == true) { 
 
 				data.Status = true;
-				// The icon and flag flip here, before the command runs, so the tap shows at once.
-				image.Source = ImageSource.FromFile("add.png");
+				// The flag, and with it the bound icon, flips here before the command runs, so the tap
+				// shows at once.
 					recomm.IsLifeStyle = false;
 			}
 			else {                
 				data.Status = false;
-                image.Source = ImageSource.FromFile("added.png");
 					recomm.IsLifeStyle = true;
 			}
 			vm.LifeStyleCommand.Execute(data);

@@ -35,7 +35,6 @@ public partial class RiskPage : ContentPage
             // The CommandParameter is the item's Id; an unmatched Id leaves report null and the
             // catch swallows the resulting exception.
             var report = view.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-            var img = sender as Image;
             Bookmark Book = new Bookmark
             {
                 Report_Id = report.Report_Id
@@ -47,17 +46,15 @@ public partial class RiskPage : ContentPage
             {
                 Book.Status = false;
                 view.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
-                img.Source = ImageSource.FromFile("isbookmarked.svg");
             }
             else
             {
                 Book.Status = true;
-                img.Source = ImageSource.FromFile("isnotbookmarked.svg");
                 view.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
             }
 
-            // The list item and icon are updated before the command runs, so the UI changes even
-            // if saving fails.
+            // The list item, and with it the bound icon, is updated before the command runs, so the
+            // UI changes even if saving fails.
             view.BookmarkCommand.Execute(Book);
         }
         catch { }

@@ -50,20 +50,17 @@ public partial class SearchPage : ContentPage
 			// Rows are matched by Id from the tap's CommandParameter; if no row matches, report is
 			// null and the catch drops the tap.
 			var report = model.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-			var image = sender as Image;
 			var bookMark = new Bookmark() { Report_Id = report.Report_Id };
-			// The icon and IsBookmarked flip before the command runs. Status carries the state
-			// before the tap: false when adding, true when removing.
+			// IsBookmarked, and with it the bound icon, flips before the command runs. Status carries
+			// the state before the tap: false when adding, true when removing.
 			if (!report.IsBookmarked)
 			{
 				bookMark.Status = false;
 				model.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
-				image.Source = ImageSource.FromFile("isbookmarked.png");
 			}
 			else
 			{
 				bookMark.Status = true;
-				image.Source = ImageSource.FromFile("isnotbookmarked.png");
 				model.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
 			}
 			((BindingContext as SearchViewModel).BookmarkCommand).Execute(bookMark);

@@ -96,6 +96,8 @@ public partial class AppShellViewModel : BaseViewModel
         // The absolute route replaces the navigation stack, so back cannot return into the
         // signed-in screens.
         await Shell.Current.GoToAsync($"//LoginPage", false);
+        Shell.Current.FlyoutBehavior = FlyoutBehavior.Disabled;
+        Shell.Current.FlyoutIsPresented = false;
     }
 
     /// <summary>

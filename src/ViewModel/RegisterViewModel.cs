@@ -22,7 +22,7 @@ public partial class RegisterViewModel : ProfileViewModel
     }
 
     /// <summary>
-    /// The lists load once; coming back from the terms keeps what was typed.
+    /// The lists load once a page; coming back from the terms keeps what was typed.
     /// </summary>
     public override async void ApplyQueryAttributes(IDictionary<string, object> query)
     {

@@ -22,8 +22,7 @@ public class AccountJobsTests(AppFixture app)
         Assert.Contains("(LoadingPage)", app.FirstScreen);
         Assert.Contains($"label: {typeof(App).Assembly.GetName().Version}", app.FirstScreen);
         Assert.DoesNotContain("Sign In", app.FirstScreen);
-        app.GoTo("//LoginPage");
-        Assert.Contains("button: Sign In", Phone.Screen());
+        Assert.True(app.SignInOpenedByItself);
     }
 
     [Fact]
@@ -68,7 +67,7 @@ public class AccountJobsTests(AppFixture app)
         Phone.Pick("Day", "5");
         Phone.Pick("Year", "1985");
         Phone.Tap("Male");
-        Assert.Equal("Male", app.Service<RegisterViewModel>().Sex);
+        Assert.Equal("Male", app.Run(() => ((RegisterViewModel)Shell.Current.CurrentPage.BindingContext).Sex));
         Phone.Pick("Ethnicity", "Mixed");
         app.TapLast("Register");
         Assert.Contains("Primary ethnicity: (none) [Mixed | Asian | European | African | Middle Eastern] [red border]", Phone.Screen());
@@ -84,6 +83,9 @@ public class AccountJobsTests(AppFixture app)
         Assert.EndsWith("/RegisterSuccessfullyPage", Phone.Route);
         Phone.Tap("Sign in");
         Assert.Equal("//LoginPage", Phone.Route);
+        Phone.Tap("Register");
+        Assert.True(Phone.WaitFor("Middle Eastern"));
+        Assert.Contains("entry : \"\" (Name)", Phone.Screen());
 
         var printed = app.Since(mark).Single(line => line.StartsWith("[register]")).Split(' ');
         app.SignIn(printed[5].TrimEnd(','), printed[7]);
@@ -120,6 +122,7 @@ public class AccountJobsTests(AppFixture app)
         Phone.Tap("Menu");
         Phone.Tap("Log out");
         Assert.Equal("//LoginPage", Phone.Route);
+        Assert.False(app.Run(() => Shell.Current.FlyoutIsPresented));
         Assert.False(Preferences.Get("AuthState", true));
     }
 
@@ -181,6 +184,9 @@ public class AccountJobsTests(AppFixture app)
     [Fact]
     public void Language_SwitchesTextsFlowAndServerCallsAndComesBackAtTheNextStart()
     {
+        app.GoTo("//LoginPage");
+        Phone.Tap("Register");
+        Phone.Tap("Terms and conditions");
         app.SignIn();
         Phone.Tap("Menu");
         Phone.Tap("Language");
@@ -198,7 +204,13 @@ public class AccountJobsTests(AppFixture app)
 
         app.Run(() => { LocalizationResourceManager.Instance.SetCulture(new CultureInfo("en-US")); return new LoadingPage(); });
         Assert.Contains("tap label: خانه", Phone.Screen());
+        Assert.True(Phone.WaitFor("== //LoginPage"));
+        Phone.Tap("Register");
+        Assert.True(Phone.WaitFor("خاورمیانه‌ای"));
+        Phone.Tap("Terms and conditions");
+        Assert.Contains("داده‌های DNA شما", Phone.Screen());
 
+        app.GoTo("//MainPage");
         Phone.Tap("Menu");
         Phone.Tap("زبان");
         Phone.Tap("English");

@@ -12,6 +12,7 @@ public class AppFixture : IDisposable
 {
     public Phone.Phone Phone { get; }
     public string FirstScreen { get; }
+    public bool SignInOpenedByItself { get; }
     public string PreferencesPath { get; } = Path.Combine(Path.GetTempPath(), $"zenveria-tests-{Guid.NewGuid():N}.json");
     readonly WebApplication server;
 
@@ -21,7 +22,7 @@ public class AppFixture : IDisposable
         server.StartAsync().GetAwaiter().GetResult();
         Phone = ZenveRia.Phone.Phone.Start(server.Urls.First(), PreferencesPath);
         FirstScreen = Phone.Screen();
-        Phone.WaitFor("Sign In");
+        SignInOpenedByItself = Phone.WaitFor("button: Sign In");
     }
 
     public void GoTo(string route)

@@ -127,6 +127,10 @@ public class ReportJobsTests(AppFixture app)
         Phone.Back();
         Assert.EndsWith("/CategoryReportDetailsPage", Phone.Route);
         Assert.Contains("item: Injury risk", Phone.Screen());
+        Phone.Back();
+        Phone.Tap("Overview");
+        Phone.Tap("Overview");
+        Assert.True(app.Run(() => Shell.Current.CurrentPage.FindByName<Microsoft.Maui.Controls.View>("overviewholder").IsVisible));
     }
 
     /// <summary>
@@ -188,6 +192,12 @@ public class ReportJobsTests(AppFixture app)
         Assert.DoesNotContain("Take vitamin D in winter: why", Phone.Screen());
         app.TapLast("2");
         Assert.Contains("label: Take vitamin D in winter: why it helps with vitamin d.", Phone.Screen());
+
+        vm = OpenReport("Fitness", "Injury risk");
+        Phone.Tap("Recommendations");
+        Phone.Tap(Phone.Items().First(i => i.Number > Phone.Find("Warm up for ten minutes").Number && i.Kind == "tap image").Number.ToString());
+        Phone.Tap("supplement_b.png");
+        Assert.Contains($"tap image: {vm.Recommendations.Single().LifeStyleImage}", Phone.Screen());
     }
 
     [Fact]
@@ -243,21 +253,27 @@ public class ReportJobsTests(AppFixture app)
         app.SignIn();
         var uniqId = GlobalClass.CurrentProfile.UniqId;
         var service = app.Service<BookmarkService>();
-        if (!(await app.Run(() => service.BookmarksAsync())).Reports.Any(r => r.Title == "Cholesterol"))
+        var bookmarks = await app.Run(() => service.BookmarksAsync());
+        if (!bookmarks.Reports.Any(r => r.Title == "Cholesterol"))
             Assert.True(await app.Run(() => service.SaveBookmark(new Bookmark { ProfileUniqId = uniqId, Report_Id = 13 })));
+        if (!bookmarks.Categories.Any(c => c.Id == 5))
+            Assert.True(await app.Run(() => service.SaveBookmark(new Bookmark { ProfileUniqId = uniqId, CustomCategory_Id = 5 })));
 
         Phone.Tap("Bookmark");
         Phone.Tap("refresh.png");
         Assert.Contains("tap label: Cholesterol", Phone.Screen());
         Phone.Tap("SUMMARY");
         Assert.DoesNotContain("Cholesterol", Phone.Screen());
+        var mark = app.Mark();
+        Phone.Tap("icon5.png");
+        Assert.Contains("[toast] Bookmark Removed", app.Since(mark));
         Phone.Tap("REPORTS");
 
         Phone.Tap("Cholesterol");
         Assert.EndsWith("/BookmarkPage/DNAHealthReportPage", Phone.Route);
         Phone.Back();
 
-        var mark = app.Mark();
+        mark = app.Mark();
         var row = Phone.Find("Cholesterol", i => i.Kind == "item");
         Phone.Tap(Phone.Items().First(i => i.Number > row.Number && i.Kind == "tap image").Number.ToString());
         Assert.Contains("[toast] Bookmark Removed", app.Since(mark));
@@ -308,6 +324,7 @@ public class ReportJobsTests(AppFixture app)
         Phone.Tap(plus.Number.ToString());
         Phone.Tap("refresh.png");
         Assert.DoesNotContain("Get morning sunlight", Phone.Screen());
+        Assert.DoesNotContain("tap image: add.png", Phone.Screen());
     }
 
     [Fact]
