@@ -33,7 +33,7 @@ namespace ZenveRia.Services
             }
             catch (Exception)
             {
-                return new Profile();
+                throw;
             }
         }
 

@@ -124,13 +124,13 @@ public partial class BookmarkPage : ContentPage
                 if (Category.IsBookmerked == false)
                 {
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = true;
-                    imgSrc.Source = ImageSource.FromFile("isbookmarked.svg");
+                    imgSrc.Source = ImageSource.FromFile("isbookmarked.png");
 
                 }
                 else if (Category.IsBookmerked == true)
                 {
 
-                    imgSrc.Source = ImageSource.FromFile("isnotbookmarked.svg");
+                    imgSrc.Source = ImageSource.FromFile("isnotbookmarked.png");
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = false;
                 }
                 VM.BookmarkCommand.Execute(Bookmark);

@@ -43,6 +43,7 @@ public partial class AboutViewModel : BaseViewModel, IQueryAttributable
             // slowly.
             IsLoading = false;
             About = about;
+            CurrentLang = Preferences.Get("user_language", "en-US");
         }
         catch (Exception ex)
         {
@@ -62,9 +63,9 @@ public partial class AboutViewModel : BaseViewModel, IQueryAttributable
         {
             PageTitle = AppResources.About;
             PageSubTitle = $"{GlobalClass.CurrentProfile.Name} {GlobalClass.CurrentProfile.Family} - {AppResources.AccountId} {GlobalClass.CurrentProfile.IdNumber}";
+            // GetAboutAsync records the language only when the text loaded, so a failed or offline
+            // attempt is made again on the next visit.
             await GetAboutAsync();
-            // Set after the load so a failed or offline attempt still marks this language as done.
-            CurrentLang = user_language;
         }
     }
 }

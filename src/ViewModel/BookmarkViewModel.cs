@@ -439,6 +439,7 @@ namespace ZenveRia.ViewModel
                     // Categories are replaced as a whole collection rather than updated in place,
                     // which raises a property change for the bound view.
                     Categories_JsustSummary = fromServer.Categories.ToObservableCollection();
+                    CurrentLang = Preferences.Get("user_language", "en-US");
                     IsLoading = false;
                     IsBusy = false;
                 }
@@ -562,12 +563,10 @@ namespace ZenveRia.ViewModel
             {
                 this.PageTitle = AppResources.BookmarkTitle;
                 PageSubTitle = $"{GlobalClass.CurrentProfile.Name} {GlobalClass.CurrentProfile.Family} - {AppResources.AccountId} {GlobalClass.CurrentProfile.IdNumber}";
+                // GetBookmarkAsync records CurrentLang only when the list loaded, so a load that was
+                // skipped offline or because another one was already running is attempted again on
+                // the next visit.
                 await GetBookmarkAsync();
-
-                // CurrentLang is recorded only after the load is awaited, so a load that was
-                // skipped because another one was already running is attempted again on the next
-                // visit.
-                CurrentLang = user_language;
             }
         }
 

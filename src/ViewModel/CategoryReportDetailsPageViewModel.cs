@@ -289,7 +289,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                                     outcomecolor = item.GaugeLabels[1].label_color;
                                     outcomelabel = item.GaugeLabels[1].label_text;
                                 }
-                                else if (item.OutcomeColor == item.GaugeLabels[2].label_color)
+                                else if (item.GaugeLabels.Count() > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                                 {
                                     item.FirstOpacity = 0.2;
                                     item.SecoundOpacity = 0.2;
@@ -386,7 +386,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                 });
 
                 // The list view is always opened on its first page after a load.
-                ListPageGenearte(1);
+                await ListPageGenearte(1);
                 PaginationHolder_List_IsVisible = false;
                 IsLoading = false;
                 IsBusy = false;
@@ -606,7 +606,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                                     outcomecolor = item.GaugeLabels[1].label_color;
                                     outcomelabel = item.GaugeLabels[1].label_text;
                                 }
-                                else if (item.OutcomeColor == item.GaugeLabels[2].label_color)
+                                else if (item.GaugeLabels.Count() > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                                 {
                                     item.FirstOpacity = 0.2;
                                     item.SecoundOpacity = 0.2;
@@ -687,7 +687,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                     List_Paginations = ttt;
                 });
 
-                ListPageGenearte(1);
+                await ListPageGenearte(1);
                 PaginationHolder_List_IsVisible = false;
                 IsLoading = false;
                 IsBusy = false;
@@ -884,7 +884,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                                 outcomecolor = item.GaugeLabels[1].label_color;
                                 outcomelabel = item.GaugeLabels[1].label_text;
                             }
-                            else if (item.OutcomeColor == item.GaugeLabels[2].label_color)
+                            else if (item.GaugeLabels.Count() > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                             {
                                 item.FirstOpacity = 0.2;
                                 item.SecoundOpacity = 0.2;
@@ -1014,7 +1014,8 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
         try
         {
             IsLoading = true;
-            await Task.Run(async () =>
+            // The page is built on the calling (UI) thread, since it clears and fills the bound
+            // overview collection.
             {
                 var mainDisplayInfo = DeviceDisplay.Current.MainDisplayInfo;
                 var density = mainDisplayInfo.Density;
@@ -1022,9 +1023,9 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
 
                 var chart_width = (int)width - 30; // PageWidth
 
-                var PageCount = CategoryReportDetails_Raw.Count / 15;
+                OverViewPaginationCount = CategoryReportDetails_Raw.Count / 15;
                 if (CategoryReportDetails_Raw.Count % 15 > 0)
-                    PageCount++;
+                    OverViewPaginationCount++;
 
                 // The overview collection is cleared so that each page replaces the previous one.
                 if (CategoryReportDetailsList.Count != 0)
@@ -1166,7 +1167,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                                     outcomecolor = item.GaugeLabels[1].label_color;
                                     outcomelabel = item.GaugeLabels[1].label_text;
                                 }
-                                else if (item.OutcomeColor == item.GaugeLabels[2].label_color)
+                                else if (item.GaugeLabels.Count() > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                                 {
                                     item.FirstOpacity = 0.2;
                                     item.SecoundOpacity = 0.2;
@@ -1246,7 +1247,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
 
                     OverView_Paginations = ttt;
                 });
-            });
+            }
         }
         catch (Exception ex)
         {

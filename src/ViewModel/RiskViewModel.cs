@@ -26,7 +26,11 @@ namespace ZenveRia.ViewModel
         public ObservableCollection<CategoryReportDetails> _CategoryReportDetailsList = new ObservableCollection<CategoryReportDetails>();
         [ObservableProperty]
         public List<Pagination> _Paginations = new List<Pagination>();
-        private async Task GetRiskAsync(int page) {
+        /// <summary>
+        /// True when the page was loaded; false when the load was refused as busy, offline or
+        /// failed.
+        /// </summary>
+        private async Task<bool> GetRiskAsync(int page) {
             try
             {
                 // IsBusy guards against overlapping loads. Every exit path must reset it, or later
@@ -50,7 +54,7 @@ namespace ZenveRia.ViewModel
                             $"Please check internet and try again.", "OK");
                         IsLoading = false;
                         IsBusy = false;
-                        return;
+                        return false;
                     }
                     RiskDetails res = await RiskService.GetRisk(page);
                     // The list holds one page only; each load replaces the old page's items rather
@@ -179,8 +183,8 @@ namespace ZenveRia.ViewModel
 
                             // Fallback when no outcome_id matched: the band is chosen by comparing
                             // OutcomeColor with the label colours instead. Unlike the branches
-                            // above, this does not set IsCheck. Reaching the third comparison on a
-                            // two-band item throws, and the item is dropped.
+                            // above, this does not set IsCheck. A two-band item has no third
+                            // colour to compare.
                             if (IsCheck == false)
                             {
                                 if (item.OutcomeColor == item.GaugeLabels[0].label_color)
@@ -206,7 +210,7 @@ namespace ZenveRia.ViewModel
                                     outcome_color = item.GaugeLabels[1].label_color;
                                     outcome_text = item.GaugeLabels[1].label_text;
                                 }
-                                else if (item.OutcomeColor == item.GaugeLabels[2].label_color)
+                                else if (item.GaugeLabels.Count() > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                                 {
                                     item.FirstOpacity = 0.2;
                                     item.SecoundOpacity = 0.2;
@@ -315,6 +319,7 @@ namespace ZenveRia.ViewModel
                     }
                     IsLoading = false;
                     IsBusy = false;
+                    return true;
                 }
                 else {
                     await Toast.Make("Is Busy!").Show();
@@ -334,6 +339,7 @@ namespace ZenveRia.ViewModel
                 IsLoading = false;
                 IsBusy = false;
             }
+            return false;
         }
 
 
@@ -410,8 +416,10 @@ namespace ZenveRia.ViewModel
         {
             try
             {
-                // Highlighting is updated before the load, so the selected button changes even if
-                // GetRiskAsync then shows the busy toast or the offline alert.
+                // Highlighting follows the load, so the selected button does not change when
+                // GetRiskAsync shows the busy toast or the offline alert.
+                if (!await GetRiskAsync(page))
+                    return;
                 foreach (Pagination item in Paginations)
                 {
                     if (page == item.Page)
@@ -425,8 +433,6 @@ namespace ZenveRia.ViewModel
                         item.BackgroundColor= Colors.White;
                     }
                 }
-
-                await GetRiskAsync(page);
             }
             catch (Exception ex)
             {
@@ -470,14 +476,14 @@ namespace ZenveRia.ViewModel
         {
             string user_language = Microsoft.Maui.Storage.Preferences.Get("user_language", "en-US");
             // Data is reloaded only on the first visit or after the stored language changes, so
-            // returning to the page keeps the loaded results. CurrentLang is set after the load,
-            // so a failed load still marks the language as current.
+            // returning to the page keeps the loaded results. CurrentLang is set only when the load
+            // succeeded, so a failed load is made again on the next visit.
             if (CurrentLang == null || CurrentLang != user_language)
             {
                 PageTitle = AppResources.RiskTitle;
                 PageSubTitle = $"{GlobalClass.CurrentProfile.Name} {GlobalClass.CurrentProfile.Family} - {AppResources.AccountId} {GlobalClass.CurrentProfile.IdNumber}";
-                await GetRiskAsync(1);
-                CurrentLang = user_language;
+                if (await GetRiskAsync(1))
+                    CurrentLang = user_language;
             }
         }
     }

@@ -96,18 +96,16 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
                 PaginationHolder_List_IsVisible = false;
                 IsLoading = true;
 
-                // IsLoading stays true when there is no connection, because the method returns
-                // before any flag is reset.
                 if (connectivity.NetworkAccess != NetworkAccess.Internet)
                 {
+                    IsLoading = false;
                     await Shell.Current.DisplayAlert("No connectivity!",
                           $"Please check internet and try again.", "OK");
                     return;
                 }
 
                 var response = await SearchService.GetSearchResult(SearchText, SearchCheckboxItems.ToList());
-                // When the response is null, every visibility flag stays false and IsLoading stays
-                // true.
+                // A null response shows the not-found state, as an empty result does.
                 if (response != null)
                 {
                     if (response.Reports.Count > 0)
@@ -459,6 +457,11 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
                         ResultIsVisible = false;
                         IsLoading = false;
                     }
+                }
+                else
+                {
+                    NotFoundIsVisible = true;
+                    IsLoading = false;
                 }
 
 

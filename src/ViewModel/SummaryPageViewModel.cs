@@ -90,10 +90,10 @@ public partial class SummaryPageViewModel : BaseViewModel, IQueryAttributable
             // every load.
             ZenveRia.Model.GlobalClass.SummaryPageViewModel = this;
             IsLoading = true;
-            // Without internet the method returns with IsLoading still true and the previous
-            // Summary and chart left in place.
+            // Without internet the method returns with the previous Summary and chart left in place.
             if (connectivity.NetworkAccess != NetworkAccess.Internet)
             {
+                IsLoading = false;
                 await Shell.Current.DisplayAlert("No connectivity!", $"Please check internet and try again.", "OK");
                 return;
             }
@@ -167,6 +167,9 @@ public partial class SummaryPageViewModel : BaseViewModel, IQueryAttributable
             AngleAxes = new PolarAxis[] { tempangle };
             RadiusAxes = new PolarAxis[] { removetext };
 
+            // Recorded only when the summary loaded, so a failed or offline load is made again on
+            // the next visit.
+            CurrentLang = Lang;
             IsLoading = false;
         }
         catch (Exception ex)
@@ -227,9 +230,11 @@ public partial class SummaryPageViewModel : BaseViewModel, IQueryAttributable
                 if (CurrentLang == null || CurrentLang != LangFromCache)
                 {
                     await GetSummaryAsync();
-                    // CurrentLang is set only on this branch, so the visit after the first load
-                    // always reloads once because CurrentLang is still null.
-                    CurrentLang = LangFromCache;
+                }
+                else
+                {
+                    // The page sets IsLoading when it is built; the kept chart needs no load.
+                    IsLoading = false;
                 }
                 // Clears the selected category on the page when returning; CurrentPage must
                 // already be set or this throws and is logged.

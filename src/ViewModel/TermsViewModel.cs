@@ -33,6 +33,7 @@ namespace ZenveRia.ViewModel
                 IsLoading = true;
                 if (connectivity.NetworkAccess != NetworkAccess.Internet)
                 {
+                    IsLoading = false;
                     await Shell.Current.DisplayAlert("No connectivity!",
                         $"Please check internet and try again.", "OK");
                     return;
@@ -51,6 +52,7 @@ namespace ZenveRia.ViewModel
             }
             catch (Exception ex)
             {
+                IsLoading = false;
                 await ToolsService.SaveError(new Model.ErrorLog() { ErrorMessage = ex.Message, page = this.ToString(), Method = "GetTermsAsync", Client = Model.GlobalClass.CurrentProfile.UniqId });
             }
         }

@@ -320,6 +320,11 @@ public class Phone
     }
 
     /// <summary>
+    /// Switches the phone's network on or off.
+    /// </summary>
+    public void Network(bool on) => ((OnlineConnectivity)Connectivity.Current).NetworkAccess = on ? NetworkAccess.Internet : NetworkAccess.None;
+
+    /// <summary>
     /// The navigation bar's back arrow.
     /// </summary>
     public void Back()

@@ -154,12 +154,12 @@ public class FilePreferences : IPreferences
 }
 
 /// <summary>
-/// The phone is always online over Wi-Fi.
+/// The phone is online over Wi-Fi, until its network is switched off (the phone's "network off").
 /// </summary>
 public class OnlineConnectivity : IConnectivity
 {
     public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-    public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    public NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
     public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged { add { } remove { } }
 }
 

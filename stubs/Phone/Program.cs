@@ -12,7 +12,7 @@ for (var i = 0; i + 1 < args.Length; i += 2)
 
 var phone = Phone.Start(server, preferences);
 Console.WriteLine(phone.Screen());
-Console.WriteLine("commands: screen | tap N|TEXT | type N|NAME TEXT | pick N|NAME ITEM | back | wait SECONDS | quit");
+Console.WriteLine("commands: screen | tap N|TEXT | type N|NAME TEXT | pick N|NAME ITEM | back | network on|off | wait SECONDS | quit");
 string line;
 while ((line = Console.ReadLine()) != null)
 {
@@ -28,6 +28,7 @@ while ((line = Console.ReadLine()) != null)
             case "type": phone.Type(parts[1], parts.Length > 2 ? parts[2] : ""); break;
             case "pick": phone.Pick(parts[1], parts[2]); break;
             case "back": phone.Back(); break;
+            case "network": phone.Network(parts[1] == "on"); break;
             case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(parts[1]))); phone.Settle(); break;
             default: Console.WriteLine($"unknown command: {parts[0]}"); continue;
         }

@@ -60,6 +60,18 @@ public class AccountJobsTests(AppFixture app)
         Assert.Contains("Your DNA data is yours.", Phone.Screen());
         Phone.Back();
         Assert.EndsWith("/RegisterPage", Phone.Route);
+        Phone.Network(false);
+        try
+        {
+            Phone.Tap("Terms and conditions");
+            Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
+            Assert.DoesNotContain("busy: loading", Phone.Screen());
+        }
+        finally
+        {
+            Phone.Network(true);
+        }
+        Phone.Back();
 
         Phone.Type("Name", "Ali");
         Phone.Type("Family name", "Karimi");
@@ -221,12 +233,33 @@ public class AccountJobsTests(AppFixture app)
     }
 
     [Fact]
-    public void About_ShowsTheServersText()
+    public void About_ShowsTheServersTextAndLoadsItAgainAfterAnOfflineVisit()
     {
         app.SignIn();
         Phone.Tap("Menu");
         Phone.Tap("About");
         Assert.Contains("label: We turn your DNA into reports you can act on.", Phone.Screen());
+
+        Preferences.Set("user_language", "fa-IR");
+        Phone.Network(false);
+        try
+        {
+            app.GoTo("//MainPage");
+            Phone.Tap("Menu");
+            var mark = app.Mark();
+            Phone.Tap("About");
+            Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
+            Phone.Network(true);
+            app.GoTo("//MainPage");
+            Phone.Tap("Menu");
+            Phone.Tap("About");
+            Assert.Contains("label: ما DNA شما را به گزارش‌هایی تبدیل می‌کنیم", Phone.Screen());
+        }
+        finally
+        {
+            Phone.Network(true);
+            Preferences.Set("user_language", "en-US");
+        }
     }
 
     [Fact]

@@ -94,13 +94,21 @@ public class ReportJobsTests(AppFixture app)
     }
 
     [Fact]
-    public void CategoryReports_OverviewListPagesBookmarkStripAndOpen()
+    public async Task CategoryReports_OverviewListPagesBookmarkStripAndOpen()
     {
         app.SignIn();
         Phone.Tap("Nutrition");
         var overview = Phone.Screen();
         Assert.Contains("item: Iron overload", overview);
         Assert.DoesNotContain("tap label: 82%", overview);
+
+        var vm = app.Service<CategoryReportDetailsPageViewModel>();
+        var changedOffTheUiThread = false;
+        vm.CategoryReportDetailsList.CollectionChanged += (_, _) => changedOffTheUiThread |= Phone.Loop.IsDispatchRequired;
+        await app.Run(() => vm.OverViewPaginationGenerateCommand.ExecuteAsync(1));
+        Assert.False(changedOffTheUiThread);
+        Assert.Contains("item: Iron overload", Phone.Screen());
+        Assert.Single(vm.OverView_Paginations);
 
         Phone.Tap("List");
         Phone.Tap("List");
@@ -113,7 +121,6 @@ public class ReportJobsTests(AppFixture app)
         Assert.DoesNotContain("Vitamin D", Phone.Screen());
 
         var mark = app.Mark();
-        var vm = app.Service<CategoryReportDetailsPageViewModel>();
         var salt = vm.CategoryReportDetailsList.Single(r => r.Title == "Salt sensitivity");
         var bookmarked = salt.IsBookmarked;
         Phone.Tap(Phone.Items().Last(i => i.Number < Phone.Find("Salt sensitivity").Number && i.Kind == "tap image").Number.ToString());
@@ -337,6 +344,17 @@ public class ReportJobsTests(AppFixture app)
         Assert.Contains("[toast] Enter your text!", app.Since(mark));
 
         Phone.Type("searchText", "omega");
+        Phone.Network(false);
+        try
+        {
+            Phone.Tap(Phone.Find("Search", i => i.Kind == "button").Number.ToString());
+            Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
+            Assert.DoesNotContain("busy: loading", Phone.Screen());
+        }
+        finally
+        {
+            Phone.Network(true);
+        }
         Phone.Tap(Phone.Find("Search", i => i.Kind == "button").Number.ToString());
         Assert.Contains("tap label: Omega-3 levels", Phone.Screen());
 
