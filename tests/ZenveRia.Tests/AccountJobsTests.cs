@@ -60,17 +60,12 @@ public class AccountJobsTests(AppFixture app)
         Assert.Contains("Your DNA data is yours.", Phone.Screen());
         Phone.Back();
         Assert.EndsWith("/RegisterPage", Phone.Route);
-        Phone.Network(false);
-        try
+        app.Offline(() =>
         {
             Phone.Tap("Terms and conditions");
             Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
             Assert.DoesNotContain("busy: loading", Phone.Screen());
-        }
-        finally
-        {
-            Phone.Network(true);
-        }
+        });
         Phone.Back();
 
         Phone.Type("Name", "Ali");
@@ -241,15 +236,16 @@ public class AccountJobsTests(AppFixture app)
         Assert.Contains("label: We turn your DNA into reports you can act on.", Phone.Screen());
 
         Preferences.Set("user_language", "fa-IR");
-        Phone.Network(false);
         try
         {
-            app.GoTo("//MainPage");
-            Phone.Tap("Menu");
-            var mark = app.Mark();
-            Phone.Tap("About");
-            Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
-            Phone.Network(true);
+            app.Offline(() =>
+            {
+                app.GoTo("//MainPage");
+                Phone.Tap("Menu");
+                var mark = app.Mark();
+                Phone.Tap("About");
+                Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
+            });
             app.GoTo("//MainPage");
             Phone.Tap("Menu");
             Phone.Tap("About");
@@ -257,7 +253,6 @@ public class AccountJobsTests(AppFixture app)
         }
         finally
         {
-            Phone.Network(true);
             Preferences.Set("user_language", "en-US");
         }
     }

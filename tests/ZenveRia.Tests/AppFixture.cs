@@ -49,6 +49,16 @@ public class AppFixture : IDisposable
     /// </summary>
     public void TapPage(int page) => Phone.Tap(Phone.Items().Last(i => i.Text == $"{page}" || i.Text.StartsWith($"{page} (")).Number.ToString());
 
+    /// <summary>
+    /// Runs the steps with the phone's network off, and switches it on again after them.
+    /// </summary>
+    public void Offline(Action steps)
+    {
+        Phone.Network(false);
+        try { steps(); }
+        finally { Phone.Network(true); }
+    }
+
     public T Run<T>(Func<T> func) => Phone.Loop.Invoke(func);
 
     public T Service<T>() => Phone.MauiApp.Services.GetRequiredService<T>();

@@ -344,17 +344,12 @@ public class ReportJobsTests(AppFixture app)
         Assert.Contains("[toast] Enter your text!", app.Since(mark));
 
         Phone.Type("searchText", "omega");
-        Phone.Network(false);
-        try
+        app.Offline(() =>
         {
             Phone.Tap(Phone.Find("Search", i => i.Kind == "button").Number.ToString());
             Assert.Contains(app.Since(mark), line => line.StartsWith("[alert] No connectivity!"));
             Assert.DoesNotContain("busy: loading", Phone.Screen());
-        }
-        finally
-        {
-            Phone.Network(true);
-        }
+        });
         Phone.Tap(Phone.Find("Search", i => i.Kind == "button").Number.ToString());
         Assert.Contains("tap label: Omega-3 levels", Phone.Screen());
 
