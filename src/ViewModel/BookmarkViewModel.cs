@@ -86,26 +86,23 @@ namespace ZenveRia.ViewModel
                             // example, a span of 0.35 on a 372 wide chart gives 130.2, which
                             // truncates to 130. A null bound makes .Value throw, and the catch
                             // below then skips just this item.
-                            var widthFirst = ((item.GaugeLabels[0].score_to - item.GaugeLabels[0].score_from) * chart_width);
-                            int pesW = (int)widthFirst.Value;
+                            int firstWidth = (int)((item.GaugeLabels[0].score_to - item.GaugeLabels[0].score_from) * chart_width).Value;
 
-                            var widthSecound = ((item.GaugeLabels[1].score_to - item.GaugeLabels[1].score_from) * chart_width);
-                            int alphaW = (int)widthSecound.Value;
+                            int secondWidth = (int)((item.GaugeLabels[1].score_to - item.GaugeLabels[1].score_from) * chart_width).Value;
 
-                            // A third band is optional. Without it mutationW stays 0 and the third
+                            // A third band is optional. Without it thirdWidth stays 0 and the third
                             // band's colour, label and opacity are left as they came from the
                             // server.
-                            int mutationW = 0;
+                            int thirdWidth = 0;
                             if (item.GaugeLabels.Count > 2)
                             {
-                                var widththird = ((item.GaugeLabels[2].score_to - item.GaugeLabels[2].score_from) * chart_width);
-                                mutationW = (int)widththird.Value;
+                                thirdWidth = (int)((item.GaugeLabels[2].score_to - item.GaugeLabels[2].score_from) * chart_width).Value;
                             }
 
 
-                            bool IsSpecialLab = false;
-                            string almostLabelColor = string.Empty;
-                            string PurpleText = string.Empty;
+                            bool outcomeFound = false;
+                            string outcomeColor = string.Empty;
+                            string outcomeText = string.Empty;
 
                             if (item.GaugeLabels[0].label_color == "green")
                             {
@@ -141,7 +138,7 @@ namespace ZenveRia.ViewModel
 
                             // When a band's outcome_id matches the report's OutcomeId, that band
                             // is highlighted at full opacity and the others are dimmed to 0.2.
-                            // IsSpecialLab makes the first matching band win, so later bands must
+                            // outcomeFound makes the first matching band win, so later bands must
                             // test it before overriding.
                             if (item.OutcomeId == item.GaugeLabels[0].outcome_id)
                             {
@@ -153,10 +150,10 @@ namespace ZenveRia.ViewModel
                                 item.SecoundLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
                                 item.ThirdLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
 
-                                almostLabelColor = item.GaugeLabels[0].label_color;
-                                PurpleText = item.GaugeLabels[0].label_text;
+                                outcomeColor = item.GaugeLabels[0].label_color;
+                                outcomeText = item.GaugeLabels[0].label_text;
 
-                                IsSpecialLab = true;
+                                outcomeFound = true;
                             }
 
 
@@ -190,9 +187,9 @@ namespace ZenveRia.ViewModel
 
 
 
-                            // Because of the !IsSpecialLab guard, this only applies when the first
+                            // Because of the !outcomeFound guard, this only applies when the first
                             // band did not already claim the outcome.
-                            if (!IsSpecialLab && item.OutcomeId == item.GaugeLabels[1].outcome_id)
+                            if (!outcomeFound && item.OutcomeId == item.GaugeLabels[1].outcome_id)
                             {
                                 item.FirstOpacity = 0.2;
                                 item.SecoundOpacity = 1;
@@ -202,10 +199,10 @@ namespace ZenveRia.ViewModel
                                 item.SecoundLabelColor = item.SecoundColor;
                                 item.ThirdLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
 
-                                almostLabelColor = item.GaugeLabels[1].label_color;
-                                PurpleText = item.GaugeLabels[1].label_text;
+                                outcomeColor = item.GaugeLabels[1].label_color;
+                                outcomeText = item.GaugeLabels[1].label_text;
 
-                                IsSpecialLab = true;
+                                outcomeFound = true;
                             }
 
 
@@ -239,7 +236,7 @@ namespace ZenveRia.ViewModel
                                     }
                                 }
 
-                                if (!IsSpecialLab && item.OutcomeId == item.GaugeLabels[2].outcome_id)
+                                if (!outcomeFound && item.OutcomeId == item.GaugeLabels[2].outcome_id)
                                 {
                                     item.FirstOpacity = 0.2;
                                     item.SecoundOpacity = 0.2;
@@ -249,18 +246,18 @@ namespace ZenveRia.ViewModel
                                     item.SecoundLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
                                     item.ThirdLabelColor = item.ThirdColor;
 
-                                    almostLabelColor = item.GaugeLabels[2].label_color;
-                                    PurpleText = item.GaugeLabels[2].label_text;
+                                    outcomeColor = item.GaugeLabels[2].label_color;
+                                    outcomeText = item.GaugeLabels[2].label_text;
 
-                                    IsSpecialLab = true;
+                                    outcomeFound = true;
                                 }
                             }
                             // This is the fallback used only when no band's outcome_id matched.
                             // The highlighted band is then picked by comparing OutcomeColor with
                             // each label colour in band order. If nothing matches, the opacities
-                            // and label colours keep their incoming values and almostLabelColor
+                            // and label colours keep their incoming values and outcomeColor
                             // stays empty.
-                            if (!IsSpecialLab)
+                            if (!outcomeFound)
                             {
                                 if (item.OutcomeColor == item.GaugeLabels[0].label_color)
                                 {
@@ -272,8 +269,8 @@ namespace ZenveRia.ViewModel
                                     item.SecoundLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
                                     item.ThirdLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
 
-                                    almostLabelColor = item.GaugeLabels[0].label_color;
-                                    PurpleText = item.GaugeLabels[0].label_text;
+                                    outcomeColor = item.GaugeLabels[0].label_color;
+                                    outcomeText = item.GaugeLabels[0].label_text;
                                 }
                                 else if (item.OutcomeColor == item.GaugeLabels[1].label_color)
                                 {
@@ -285,8 +282,8 @@ namespace ZenveRia.ViewModel
                                     item.SecoundLabelColor = item.SecoundColor;
                                     item.ThirdLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
 
-                                    almostLabelColor = item.GaugeLabels[1].label_color;
-                                    PurpleText = item.GaugeLabels[1].label_text;
+                                    outcomeColor = item.GaugeLabels[1].label_color;
+                                    outcomeText = item.GaugeLabels[1].label_text;
                                 }
                                 else if (item.GaugeLabels.Count > 2 && item.OutcomeColor == item.GaugeLabels[2].label_color)
                                 {
@@ -298,8 +295,8 @@ namespace ZenveRia.ViewModel
                                     item.SecoundLabelColor = Microsoft.Maui.Graphics.Colors.Gray;
                                     item.ThirdLabelColor = item.ThirdColor;
 
-                                    almostLabelColor = item.GaugeLabels[2].label_color;
-                                    PurpleText = item.GaugeLabels[2].label_text;
+                                    outcomeColor = item.GaugeLabels[2].label_color;
+                                    outcomeText = item.GaugeLabels[2].label_text;
                                 }
                             }
 
@@ -308,12 +305,12 @@ namespace ZenveRia.ViewModel
                             // Bands are laid side by side by left margin: the second starts where
                             // the first ends and the third after both. For example, widths of 130
                             // and 150 put the third band at 280.
-                            item.SecoundMargin = new Thickness(pesW, 0, 10, 0);
-                            item.ThirdMargin = new Thickness((pesW + alphaW), 0, 10, 0);
+                            item.SecoundMargin = new Thickness(firstWidth, 0, 10, 0);
+                            item.ThirdMargin = new Thickness((firstWidth + secondWidth), 0, 10, 0);
 
-                            item.FirstWidth = pesW;
-                            item.SecoundWidth = alphaW;
-                            item.ThirdWidth = mutationW;
+                            item.FirstWidth = firstWidth;
+                            item.SecoundWidth = secondWidth;
+                            item.ThirdWidth = thirdWidth;
 
                             if (item.Score != null)
                             {
@@ -374,8 +371,8 @@ namespace ZenveRia.ViewModel
 
 
                             // The low, typical and high risk highlights follow the colour name of
-                            // the highlighted band. An empty almostLabelColor dims all three.
-                            if (almostLabelColor == "green")
+                            // the highlighted band. An empty outcomeColor dims all three.
+                            if (outcomeColor == "green")
                             {
                                 item.LowRiskOpacity = 1;
                             }
@@ -384,7 +381,7 @@ namespace ZenveRia.ViewModel
                                 item.LowRiskOpacity = 0.2;
                             }
 
-                            if (almostLabelColor == "red")
+                            if (outcomeColor == "red")
                             {
                                 item.HighRiskOpacity = 1;
                             }
@@ -393,7 +390,7 @@ namespace ZenveRia.ViewModel
                                 item.HighRiskOpacity = 0.2;
                             }
 
-                            if (almostLabelColor == "yellow")
+                            if (outcomeColor == "yellow")
                             {
                                 item.TypicalRiskOpacity = 1;
                             }
@@ -405,10 +402,10 @@ namespace ZenveRia.ViewModel
                             // The purple note appears only when the highlighted band's label_color
                             // is literally "purple". Any other unknown colour draws the band
                             // purple but shows no note.
-                            if (almostLabelColor == "purple")
+                            if (outcomeColor == "purple")
                             {
                                 item.PurpleVisible = true;
-                                item.PurpleText = PurpleText;
+                                item.PurpleText = outcomeText;
                             }
                             else
                             {
@@ -464,7 +461,6 @@ namespace ZenveRia.ViewModel
         {
             try
             {
-                var p = Shell.Current.Items;
                 if (CategoryReportDetails != null)
                 {
                     // Category_Id of -1 and CallFromPage tell the report page it was opened from
