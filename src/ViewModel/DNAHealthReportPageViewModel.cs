@@ -277,7 +277,6 @@ namespace ZenveRia.ViewModel
                             if (item.RecommendationType != "All")
                             {
                                 item.RecommendationIcon = item.RecommendationIcon_B;
-                                item.RecommendationType = item.RecommendationType;
                                 item.BackgroundColor = Colors.White;
                             }
                         }
@@ -296,54 +295,50 @@ namespace ZenveRia.ViewModel
                             Value = (double)result.OutComePercent,
                             Fill = new SolidColorPaint(SKColors.Transparent) { }
                         };
-                        var Area = 0;
+                        var sectionCount = 0;
                         if (result.GaugeNumOfDivisions != null)
-                        { Area = Convert.ToInt32(result.GaugeNumOfDivisions); }
+                        { sectionCount = Convert.ToInt32(result.GaugeNumOfDivisions); }
                         // GaugeNumOfDivisions decides how many gauge sections are built. When it
                         // is null the array is empty and the gauge has no coloured sections. The
                         // loops below index GaugeLabels up to this count, so the service must
                         // return at least that many labels.
-                        GaugeItem[] gaugeItems = new GaugeItem[Area];
-                        var a = 0;
-                        var b = 0;
+                        GaugeItem[] gaugeItems = new GaugeItem[sectionCount];
+                        var firstSize = 0;
+                        var secondSize = 0;
 
-                        var SKColor1 = new SKColor(137, 200, 179);
-                        var SKColor2 = new SKColor(237, 194, 160);
-                        var SKColor3 = new SKColor(228, 158, 169);
-                        var SKColor4 = new SKColor(225, 0, 255);
+                        var greenColor = new SKColor(137, 200, 179);
+                        var yellowColor = new SKColor(237, 194, 160);
+                        var redColor = new SKColor(228, 158, 169);
+                        var purpleColor = new SKColor(225, 0, 255);
                         bool IsOutCome = false;
                         // First pass: the section whose label outcome_id matches the report's
                         // OutcomeId is painted in its colour, and all the others stay transparent.
                         // The matching label also sets the label colour and text shown under the
                         // gauge.
-                        for (int i = 0; i < Area; i++)
+                        for (int i = 0; i < sectionCount; i++)
                         {
                             var color = new SolidColorPaint(SKColors.Transparent);
                             if (result.OutcomeId == result.GaugeLabels[i].outcome_id)
                             {
                                 if (result.GaugeLabels[i].label_color == "green")
                                 {
-                                    color = new SolidColorPaint(SKColor1);
-                                    var colorvalue = Color.FromArgb("#0f8562");
-                                    GaugeLabelColor = colorvalue;
+                                    color = new SolidColorPaint(greenColor);
+                                    GaugeLabelColor = Color.FromArgb("#0f8562");
                                 }
                                 else if (result.GaugeLabels[i].label_color == "yellow")
                                 {
-                                    color = new SolidColorPaint(SKColor2);
-                                    var colorvalue = Color.FromArgb("#e2863d");
-                                    GaugeLabelColor = colorvalue;
+                                    color = new SolidColorPaint(yellowColor);
+                                    GaugeLabelColor = Color.FromArgb("#e2863d");
                                 }
                                 else if (result.GaugeLabels[i].label_color == "red")
                                 {
-                                    color = new SolidColorPaint(SKColor3);
-                                    var colorvalue = Color.FromArgb("#fd0000");
-                                    GaugeLabelColor = colorvalue;
+                                    color = new SolidColorPaint(redColor);
+                                    GaugeLabelColor = Color.FromArgb("#fd0000");
                                 }
                                 else if (result.GaugeLabels[i].label_color == "purple")
                                 {
-                                    color = new SolidColorPaint(SKColor4);
-                                    var colorvalue = Colors.Purple;
-                                    GaugeLabelColor = colorvalue;
+                                    color = new SolidColorPaint(purpleColor);
+                                    GaugeLabelColor = Colors.Purple;
                                     // A purple outcome hides the numeric score on the report.
                                     result.ScoreVisible = false;
                                 }
@@ -358,22 +353,21 @@ namespace ZenveRia.ViewModel
                             // score_to values are truncated to int.
                             if (i == 0)
                             {
-                                a = (int)result.GaugeLabels[0].score_to;
-                                gaugeItems[i] = new GaugeItem(a,
+                                firstSize = (int)result.GaugeLabels[0].score_to;
+                                gaugeItems[i] = new GaugeItem(firstSize,
                                     series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                             }
                             else if (i == 1)
                             {
-                                var Size = result.GaugeLabels[1].score_to - a;
-                                b = (int)Size;
-                                gaugeItems[i] = new GaugeItem(b,
+                                secondSize = (int)(result.GaugeLabels[1].score_to - firstSize);
+                                gaugeItems[i] = new GaugeItem(secondSize,
                                     series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                             }
                             else if (i == 2)
                             {
                                 // The third width is always the remainder to 100, so
                                 // GaugeLabels[2].score_to is never read.
-                                gaugeItems[i] = new GaugeItem(100 - (a + b),
+                                gaugeItems[i] = new GaugeItem(100 - (firstSize + secondSize),
                                     series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                             }
                         }
@@ -381,39 +375,35 @@ namespace ZenveRia.ViewModel
 
                         // Fallback pass, used only when no label matched by outcome id. It matches
                         // on the outcome colour name instead and rebuilds every section, so
-                        // gaugeItems, a and b are overwritten rather than merged. If neither pass
-                        // matches, every section stays transparent and GaugeLabelColor and
-                        // GaugeDetails keep their earlier values.
+                        // gaugeItems, firstSize and secondSize are overwritten rather than merged.
+                        // If neither pass matches, every section stays transparent and
+                        // GaugeLabelColor and GaugeDetails keep their earlier values.
                         if (!IsOutCome)
                         {
-                            for (int i = 0; i < Area; i++)
+                            for (int i = 0; i < sectionCount; i++)
                             {
                                 var color = new SolidColorPaint(SKColors.Transparent);
                                 if (result.OutComeColor == result.GaugeLabels[i].label_color)
                                 {
                                     if (result.OutComeColor == "green")
                                     {
-                                        color = new SolidColorPaint(SKColor1);
-                                        var colorvalue = Color.FromArgb("#0f8562");
-                                        GaugeLabelColor = colorvalue;
+                                        color = new SolidColorPaint(greenColor);
+                                        GaugeLabelColor = Color.FromArgb("#0f8562");
                                     }
                                     else if (result.OutComeColor == "yellow")
                                     {
-                                        color = new SolidColorPaint(SKColor2);
-                                        var colorvalue = Color.FromArgb("#e2863d");
-                                        GaugeLabelColor = colorvalue;
+                                        color = new SolidColorPaint(yellowColor);
+                                        GaugeLabelColor = Color.FromArgb("#e2863d");
                                     }
                                     else if (result.OutComeColor == "red")
                                     {
-                                        color = new SolidColorPaint(SKColor3);
-                                        var colorvalue = Color.FromArgb("#fd0000");
-                                        GaugeLabelColor = colorvalue;
+                                        color = new SolidColorPaint(redColor);
+                                        GaugeLabelColor = Color.FromArgb("#fd0000");
                                     }
                                     else if (result.OutComeColor == "purple")
                                     {
-                                        color = new SolidColorPaint(SKColor4);
-                                        var colorvalue = Colors.Purple;
-                                        GaugeLabelColor = colorvalue;
+                                        color = new SolidColorPaint(purpleColor);
+                                        GaugeLabelColor = Colors.Purple;
                                         result.ScoreVisible = false;
                                     }
                                     GaugeDetails = result.GaugeLabels[i].label_text ?? "";
@@ -422,20 +412,19 @@ namespace ZenveRia.ViewModel
 
                                 if (i == 0)
                                 {
-                                    a = (int)result.GaugeLabels[0].score_to;
-                                    gaugeItems[i] = new GaugeItem(a,
+                                    firstSize = (int)result.GaugeLabels[0].score_to;
+                                    gaugeItems[i] = new GaugeItem(firstSize,
                                         series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                                 }
                                 else if (i == 1)
                                 {
-                                    var Size = result.GaugeLabels[1].score_to - a;
-                                    b = (int)Size;
-                                    gaugeItems[i] = new GaugeItem(b,
+                                    secondSize = (int)(result.GaugeLabels[1].score_to - firstSize);
+                                    gaugeItems[i] = new GaugeItem(secondSize,
                                         series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                                 }
                                 else if (i == 2)
                                 {
-                                    gaugeItems[i] = new GaugeItem(100 - (a + b),
+                                    gaugeItems[i] = new GaugeItem(100 - (firstSize + secondSize),
                                         series => { SetStyle(sectionsOuter, sectionsWidth, color, series); });
                                 }
                             }
@@ -574,13 +563,11 @@ namespace ZenveRia.ViewModel
                     if (item.RecommendationType == type)
                     {
                         item.RecommendationIcon = item.RecommendationIcon_W;
-                        item.RecommendationType = item.RecommendationType;
                         item.BackgroundColor = Color.FromArgb("#1072B8");
                     }
                     else
                     {
                         item.RecommendationIcon = item.RecommendationIcon_B;
-                        item.RecommendationType = item.RecommendationType;
                         item.BackgroundColor = Colors.White;
                     }
                 }
@@ -716,12 +703,12 @@ namespace ZenveRia.ViewModel
                         ProfileUniqId = GlobalClass.CurrentProfile.UniqId
                     };
                     await DNAHealthReportService.SaveBookmark(Bookmark);
-                    var massage = string.Empty;
+                    var message = string.Empty;
                     if (Status)
-                    { massage = "Bookmark Removed"; }
+                    { message = "Bookmark Removed"; }
                     else
-                    { massage = "Bookmark Added"; }
-                    await Toast.Make(massage, ToastDuration.Short, 14).Show();
+                    { message = "Bookmark Added"; }
+                    await Toast.Make(message, ToastDuration.Short, 14).Show();
                     IsBusy = false;
                 }
                 else
@@ -773,14 +760,14 @@ namespace ZenveRia.ViewModel
                         // toast below.
                         await RecommCategoryAsync("All");
                     }
-                    var massage = string.Empty;
+                    var message = string.Empty;
                     if (lifeStyle.Recommendation_Id == -1)
-                    { massage = "All recommendations added to lifestyle"; }
+                    { message = "All recommendations added to lifestyle"; }
                     else if (lifeStyle.Status)
-                    { massage = "Removed from lifestyle"; }
+                    { message = "Removed from lifestyle"; }
                     else
-                    { massage = "Added to lifestyle"; }
-                    await Toast.Make(massage, ToastDuration.Short, 14).Show();
+                    { message = "Added to lifestyle"; }
+                    await Toast.Make(message, ToastDuration.Short, 14).Show();
 
                     IsBusy = false;
                 }
