@@ -362,27 +362,27 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
 
                 await Task.Run(() =>
                 {
-                    var ttt = new List<Pagination>();
+                    var paginations = new List<Pagination>();
 
                     // Page 1 is built highlighted (blue background, white text) because the list
                     // is first shown on page 1.
                     for (int I = 1; I <= ListPaginationCount; I++)
                     {
-                        var itt = new Pagination() { Page = I };
+                        var pagination = new Pagination() { Page = I };
                         if (I == 1)
                         {
-                            itt.BackgroundColor = Color.FromArgb("#1072B8");
-                            itt.TextColor = Colors.White;
+                            pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                            pagination.TextColor = Colors.White;
                         }
                         else
                         {
-                            itt.TextColor = Color.FromArgb("#1072B8");
-                            itt.BackgroundColor = Colors.White;
+                            pagination.TextColor = Color.FromArgb("#1072B8");
+                            pagination.BackgroundColor = Colors.White;
                         }
-                        ttt.Add(itt);
+                        paginations.Add(pagination);
                     }
 
-                    List_Paginations = ttt;
+                    List_Paginations = paginations;
                 });
 
                 // The list view is always opened on its first page after a load.
@@ -393,8 +393,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
             }
             else
             {
-                var toast = Toast.Make("Is Busy!", ToastDuration.Short, 14);
-                await toast.Show();
+                await Toast.Make("Is Busy!", ToastDuration.Short, 14).Show();
             }
         }
         catch (Exception ex)
@@ -666,25 +665,25 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
 
                 await Task.Run(() =>
                 {
-                    var ttt = new List<Pagination>();
+                    var paginations = new List<Pagination>();
 
                     for (int I = 1; I <= ListPaginationCount; I++)
                     {
-                        var itt = new Pagination() { Page = I };
+                        var pagination = new Pagination() { Page = I };
                         if (I == 1)
                         {
-                            itt.BackgroundColor = Color.FromArgb("#1072B8");
-                            itt.TextColor = Colors.White;
+                            pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                            pagination.TextColor = Colors.White;
                         }
                         else
                         {
-                            itt.TextColor = Color.FromArgb("#1072B8");
-                            itt.BackgroundColor = Colors.White;
+                            pagination.TextColor = Color.FromArgb("#1072B8");
+                            pagination.BackgroundColor = Colors.White;
                         }
-                        ttt.Add(itt);
+                        paginations.Add(pagination);
                     }
 
-                    List_Paginations = ttt;
+                    List_Paginations = paginations;
                 });
 
                 await ListPageGenearte(1);
@@ -694,8 +693,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
             }
             else
             {
-                var toast = Toast.Make("Is Busy!", ToastDuration.Short, 14);
-                await toast.Show();
+                await Toast.Make("Is Busy!", ToastDuration.Short, 14).Show();
             }
         }
         catch (Exception ex)
@@ -975,27 +973,27 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                 PaginationHolder_List_IsVisible = true;
                 PaginationHolder_OverView_IsVisible = false;
 
-                var ttt = new List<Pagination>();
+                var paginations = new List<Pagination>();
 
                 for (int I = 1; I <= ListPaginationCount; I++)
                 {
-                    var itt = new Pagination() { Page = I };
+                    var pagination = new Pagination() { Page = I };
                     // Only the current page's button is highlighted. All the others use the
                     // inverse colours.
                     if (I == pageNumber)
                     {
-                        itt.BackgroundColor = Color.FromArgb("#1072B8");
-                        itt.TextColor = Colors.White;
+                        pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                        pagination.TextColor = Colors.White;
                     }
                     else
                     {
-                        itt.TextColor = Color.FromArgb("#1072B8");
-                        itt.BackgroundColor = Colors.White;
+                        pagination.TextColor = Color.FromArgb("#1072B8");
+                        pagination.BackgroundColor = Colors.White;
                     }
-                    ttt.Add(itt);
+                    paginations.Add(pagination);
                 }
 
-                List_Paginations = ttt;
+                List_Paginations = paginations;
             });
 
             IsLoading = false;
@@ -1227,25 +1225,25 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                     // pager.
                     PaginationHolder_OverView_IsVisible = true;
 
-                    var ttt = new List<Pagination>();
+                    var paginations = new List<Pagination>();
 
                     for (int I = 1; I <= OverViewPaginationCount; I++)
                     {
-                        var itt = new Pagination() { Page = I };
+                        var pagination = new Pagination() { Page = I };
                         if (I == pageNumber)
                         {
-                            itt.BackgroundColor = Color.FromArgb("#1072B8");
-                            itt.TextColor = Colors.White;
+                            pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                            pagination.TextColor = Colors.White;
                         }
                         else
                         {
-                            itt.TextColor = Color.FromArgb("#1072B8");
-                            itt.BackgroundColor = Colors.White;
+                            pagination.TextColor = Color.FromArgb("#1072B8");
+                            pagination.BackgroundColor = Colors.White;
                         }
-                        ttt.Add(itt);
+                        paginations.Add(pagination);
                     }
 
-                    OverView_Paginations = ttt;
+                    OverView_Paginations = paginations;
                 });
             }
         }
@@ -1383,16 +1381,14 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
                 else
                     BookmarkMessage = "Bookmark Added";
 
-                var toast = Toast.Make(BookmarkMessage, ToastDuration.Short, 14);
-                await toast.Show();
+                await Toast.Make(BookmarkMessage, ToastDuration.Short, 14).Show();
 
 
                 IsBusy = false;
             }
             else
             {
-                var toast = Toast.Make("Is Busy!", ToastDuration.Short, 14);
-                await toast.Show();
+                await Toast.Make("Is Busy!", ToastDuration.Short, 14).Show();
             }
         }
         catch (Exception ex)
