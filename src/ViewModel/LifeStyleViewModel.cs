@@ -338,16 +338,16 @@ public partial class LifeStyleViewModel : BaseViewModel, IQueryAttributable
                 {
                     IsBusy = true;
                     await LifeStyleService.SaveLifeStyle(lifeStyle);
-                    string messsage = string.Empty;
+                    string message = string.Empty;
                     if (lifeStyle.Status)
                     {
-                        messsage = "Removed from lifestyle";
+                        message = "Removed from lifestyle";
                     }
                     else
                     {
-                        messsage = "Added to lifestyle";
+                        message = "Added to lifestyle";
                     }
-                    await Toast.Make(messsage, CommunityToolkit.Maui.Core.ToastDuration.Short, 14).Show();
+                    await Toast.Make(message, CommunityToolkit.Maui.Core.ToastDuration.Short, 14).Show();
                     IsBusy = false;
                 }
             }

@@ -143,7 +143,7 @@ public partial class SummaryPageViewModel : BaseViewModel, IQueryAttributable
 
 
             //angle
-            PolarAxis tempangle = new PolarAxis
+            PolarAxis angleAxis = new PolarAxis
             {
                 LabelsRotation = LiveCharts.TangentAngle,
                 Labels = new string[] { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V" },
@@ -159,13 +159,13 @@ public partial class SummaryPageViewModel : BaseViewModel, IQueryAttributable
             };
 
             //radius
-            PolarAxis removetext = new PolarAxis
+            PolarAxis radiusAxis = new PolarAxis
             {
                 TextSize = 0,
                 SeparatorsPaint = new SolidColorPaint(SkiaSharp.SKColors.LightGray) { StrokeThickness = 1 }
             };
-            AngleAxes = new PolarAxis[] { tempangle };
-            RadiusAxes = new PolarAxis[] { removetext };
+            AngleAxes = new PolarAxis[] { angleAxis };
+            RadiusAxes = new PolarAxis[] { radiusAxis };
 
             // Recorded only when the summary loaded, so a failed or offline load is made again on
             // the next visit.
