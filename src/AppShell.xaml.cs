@@ -22,7 +22,6 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(RegisterPage), typeof(RegisterPage));
         Routing.RegisterRoute(nameof(ProfilePage), typeof(ProfilePage));
         Routing.RegisterRoute(nameof(TermsPage), typeof(TermsPage));
-        Routing.RegisterRoute(nameof(LoadingPage), typeof(LoadingPage));
         Routing.RegisterRoute(nameof(SummaryPage), typeof(SummaryPage));
         Routing.RegisterRoute(nameof(CategoryReportDetailsPage), typeof(CategoryReportDetailsPage));
         Routing.RegisterRoute(nameof(RegisterSuccessfullyPage), typeof(RegisterSuccessfullyPage));

@@ -97,10 +97,9 @@ public partial class ReportCategoryControl : ContentView
             if (item.AutomationId == value)
             {
                 item.BackgroundColor = Color.FromArgb("#8EBCDD");
-                var x = item.X;
                 // Not awaited; scrolls horizontally to the item's X and leaves the selection
                 // highlighted.
-                scrollView.ScrollToAsync(x, 0, true);
+                scrollView.ScrollToAsync(item.X, 0, true);
             }
             else
             {

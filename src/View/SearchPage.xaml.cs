@@ -63,7 +63,7 @@ public partial class SearchPage : ContentPage
 				bookMark.Status = true;
 				model.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
 			}
-			((BindingContext as SearchViewModel).BookmarkCommand).Execute(bookMark);
+			model.BookmarkCommand.Execute(bookMark);
 		}
 		catch (Exception)
 		{
@@ -77,7 +77,7 @@ public partial class SearchPage : ContentPage
 		{
 			var model = BindingContext as SearchViewModel;
 			var report = model.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-			((BindingContext as SearchViewModel).SelectReportCommand).Execute(report);
+			model.SelectReportCommand.Execute(report);
 		}
 		catch (Exception)
 		{

@@ -34,7 +34,7 @@ public partial class LanguageViewModel : BaseViewModel, IQueryAttributable
         // Reads the saved language so the picker starts on the current choice; en-US when none was
         // stored.
         String user_language = Preferences.Get("user_language", "en-US");
-        Lang = user_language.ToString();
+        Lang = user_language;
 
     }
 
