@@ -417,23 +417,23 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
                         // highlighted.
                         await Task.Run(() =>
                         {
-                            var list = new List<Pagination>();
+                            var paginations = new List<Pagination>();
                             for (int i = 1; i <= ListPaginationCount; i++)
                             {
-                                var model = new Pagination() { Page = i };
+                                var pagination = new Pagination() { Page = i };
                                 if (i == 1)
                                 {
-                                    model.BackgroundColor = Color.FromArgb("#1072B8");
-                                    model.TextColor = Colors.White;
+                                    pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                                    pagination.TextColor = Colors.White;
                                 }
                                 else
                                 {
-                                    model.TextColor = Color.FromArgb("#1072B8");
-                                    model.BackgroundColor = Colors.White;
+                                    pagination.TextColor = Color.FromArgb("#1072B8");
+                                    pagination.BackgroundColor = Colors.White;
                                 }
-                                list.Add(model);
+                                paginations.Add(pagination);
                             }
-                            List_Paginations = list;
+                            List_Paginations = paginations;
                         });
 
 
@@ -838,23 +838,23 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
             {
                 PaginationHolder_List_IsVisible = true;
                 PaginationHolder_OverView_IsVisible = false;
-                var list = new List<Pagination>();
+                var paginations = new List<Pagination>();
                 for (int i = 1; i <= ListPaginationCount; i++)
                 {
-                    var model = new Pagination() { Page = i };
+                    var pagination = new Pagination() { Page = i };
                     if (i == pageNumber)
                     {
-                        model.BackgroundColor = Color.FromArgb("#1072B8");
-                        model.TextColor = Colors.White;
+                        pagination.BackgroundColor = Color.FromArgb("#1072B8");
+                        pagination.TextColor = Colors.White;
                     }
                     else
                     {
-                        model.TextColor = Color.FromArgb("#1072B8");
-                        model.BackgroundColor = Colors.White;
+                        pagination.TextColor = Color.FromArgb("#1072B8");
+                        pagination.BackgroundColor = Colors.White;
                     }
-                    list.Add(model);
+                    paginations.Add(pagination);
                 }
-                List_Paginations = list;
+                List_Paginations = paginations;
             });
             IsLoading = false;
         }
@@ -949,9 +949,7 @@ public partial class SearchViewModel : BaseViewModel, IQueryAttributable
 
 
     }
-    public
-
-        async void ApplyQueryAttributes(IDictionary<string, object> query)
+    public async void ApplyQueryAttributes(IDictionary<string, object> query)
     {
         string CurrentLanguage = Preferences.Get("user_language", "en-US");
         // Checkbox options and titles are rebuilt only on the first visit or after the language
