@@ -1322,7 +1322,7 @@ public partial class CategoryReportDetailsPageViewModel : BaseViewModel,IQueryAt
             {
                 await GetCategoryReportDetailsAsync(Category_Id);
                 GlobalClass.CallCategoryFromLifeStylePage = false;
-                CurrentPage.SetCategorySelected = Convert.ToInt32(Category_Id);
+                CurrentPage.SetCategorySelected = Category_Id;
             }
         }
         catch (Exception ex)

@@ -77,8 +77,8 @@ public partial class LifeStylePlanReportsViewModel : BaseViewModel, IQueryAttrib
                 // server in that language.
                 if (GlobalClass.TopMenuCategories == null || CurrentLang == null || CurrentLang != user_language)
                 {
-                    Summary r = await LifeStyleService.GetTopMenuCategory();
-                    Categories = r.SummaryList.ToObservableCollection();
+                    Summary summary = await LifeStyleService.GetTopMenuCategory();
+                    Categories = summary.SummaryList.ToObservableCollection();
                     GlobalClass.TopMenuCategories = Categories;
                 }
                 else
@@ -279,7 +279,7 @@ public partial class LifeStylePlanReportsViewModel : BaseViewModel, IQueryAttrib
                 GlobalClass.CallCategoryFromLifeStylePage = true;
                 // CurrentPage must be assigned before navigation arrives here, otherwise this
                 // throws after the load has finished.
-                CurrentPage.SetCategorySelected = Convert.ToInt32(Category_Id);
+                CurrentPage.SetCategorySelected = Category_Id;
             }
         }
         catch (Exception ex)

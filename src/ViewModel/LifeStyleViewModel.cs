@@ -187,13 +187,11 @@ public partial class LifeStyleViewModel : BaseViewModel, IQueryAttributable
                         if (recommendation.RecommendationType == type)
                         {
                             recommendation.RecommendationIcon = recommendation.RecommendationIcon_W;
-                            recommendation.RecommendationType = recommendation.RecommendationType;
                             recommendation.BackgroundColor = Color.FromArgb("#1072B8");
                         }
                         else
                         {
                             recommendation.RecommendationIcon = recommendation.RecommendationIcon_B;
-                            recommendation.RecommendationType = recommendation.RecommendationType;
                             recommendation.BackgroundColor = Colors.White;
                         }
                     }
