@@ -22,8 +22,7 @@ namespace ZenveRia.Model
                 m_OutComeColor = value;
                 // The colour is parsed on every set, so BindingColor always follows the last
                 // string assigned here.
-                Color bindingColor =  Color.FromHex(value);
-                this.BindingColor = bindingColor;
+                BindingColor = Color.FromHex(value);
             }
         }
         public Color BindingColor { get; set; }
