@@ -117,20 +117,20 @@ public partial class BookmarkPage : ContentPage
                 // back into an int for matching; no match leaves Category null and the next line
                 // throws into the catch.
                 var Category = VM.Categories_JsustSummary.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault(); //find category
-                var imgSrc = sender as Image;
+                var image = sender as Image;
                 // Status carries the state before the toggle, as for report bookmarks: false when
                 // adding a bookmark, true when removing one.
                 var Bookmark = new Bookmark { CustomCategory_Id = Category.Id, Status = Category.IsBookmerked };
                 if (Category.IsBookmerked == false)
                 {
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = true;
-                    imgSrc.Source = ImageSource.FromFile("isbookmarked.png");
+                    image.Source = ImageSource.FromFile("isbookmarked.png");
 
                 }
                 else if (Category.IsBookmerked == true)
                 {
 
-                    imgSrc.Source = ImageSource.FromFile("isnotbookmarked.png");
+                    image.Source = ImageSource.FromFile("isnotbookmarked.png");
                     VM.Categories_JsustSummary.Where(G => G.Id == Category.Id).First().IsBookmerked = false;
                 }
                 VM.BookmarkCommand.Execute(Bookmark);

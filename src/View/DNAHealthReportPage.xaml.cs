@@ -35,8 +35,8 @@ public partial class DNAHealthReportPage : ContentPage
     {
         try
         {
-            var item = Convert.ToInt32(e.Parameter);
-            if (item == 1)
+            var index = Convert.ToInt32(e.Parameter);
+            if (index == 1)
             {
                 resultHolder.IsVisible = true;
                 recommHolder.IsVisible = false;
@@ -46,7 +46,7 @@ public partial class DNAHealthReportPage : ContentPage
                 recomTab.BackgroundColor= Colors.White;
                 recomTab_text.TextColor= Color.FromArgb("#1072B8");
             }
-            else if (item == 2)
+            else if (index == 2)
             {
                 resultHolder.IsVisible = false;
                 recommHolder.IsVisible=true;

@@ -12,7 +12,7 @@ namespace ZenveRia.View;
 public partial class RiskPage : ContentPage
 {
 	/// <summary>
-	/// Receives the view model from the caller and makes it the binding context; the tap handlers
+	/// Receives the vm model from the caller and makes it the binding context; the tap handlers
 	/// below cast BindingContext back to RiskViewModel.
 	/// </summary>
 	public RiskPage(RiskViewModel riskViewModel)
@@ -31,10 +31,10 @@ public partial class RiskPage : ContentPage
     {
         try
         {
-            var view = BindingContext as RiskViewModel;
+            var vm = BindingContext as RiskViewModel;
             // The CommandParameter is the item's Id; an unmatched Id leaves report null and the
             // catch swallows the resulting exception.
-            var report = view.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
+            var report = vm.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
             Bookmark Book = new Bookmark
             {
                 Report_Id = report.Report_Id
@@ -45,17 +45,17 @@ public partial class RiskPage : ContentPage
             if (report.IsBookmarked == false)
             {
                 Book.Status = false;
-                view.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
+                vm.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = true;
             }
             else
             {
                 Book.Status = true;
-                view.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
+                vm.CategoryReportDetailsList.Where(G => G.Id == report.Id).First().IsBookmarked = false;
             }
 
             // The list item, and with it the bound icon, is updated before the command runs, so the
             // UI changes even if saving fails.
-            view.BookmarkCommand.Execute(Book);
+            vm.BookmarkCommand.Execute(Book);
         }
         catch { }
     }
@@ -64,10 +64,10 @@ public partial class RiskPage : ContentPage
     {
         try
         {
-            var view = BindingContext as RiskViewModel;
-            var report = view.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
+            var vm = BindingContext as RiskViewModel;
+            var report = vm.CategoryReportDetailsList.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
 
-            view.SelectReportCommand.Execute(report);
+            vm.SelectReportCommand.Execute(report);
         }
         catch { }
     }
@@ -76,8 +76,8 @@ public partial class RiskPage : ContentPage
     {
         try
         {
-            var view = BindingContext as RiskViewModel;
-            view.PageSelectCommand.Execute(Convert.ToInt32(e.Parameter));
+            var vm = BindingContext as RiskViewModel;
+            vm.PageSelectCommand.Execute(Convert.ToInt32(e.Parameter));
         }
         catch { }
     }

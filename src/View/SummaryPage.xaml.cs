@@ -37,7 +37,7 @@ public partial class SummaryPage : ContentPage
             // e.Parameter is the card's Id from the bookmark icon's CommandParameter; an unknown
             // Id leaves category null and the empty catch swallows the failure.
             var category = viewModel.Categories_JsustSummary.Where(G => G.Id == Convert.ToInt32(e.Parameter)).FirstOrDefault();
-            Image obj = sender as Image;
+            Image image = sender as Image;
             Bookmark bookmark = new Bookmark()
             {
                 CustomCategory_Id = category.Id
@@ -50,12 +50,12 @@ public partial class SummaryPage : ContentPage
                 viewModel.Categories_JsustSummary.Where(G => G.Id == category.Id).First().IsBookmerked = true;
                 // The tapped Image's Source is set directly, so the icon changes at once without
                 // waiting for BookmarkImage to rebind.
-                obj.Source = ImageSource.FromFile("isbookmarked.png");
+                image.Source = ImageSource.FromFile("isbookmarked.png");
             }
             else
             {
                 bookmark.Status = true;
-                obj.Source = ImageSource.FromFile("isnotbookmarked.png");
+                image.Source = ImageSource.FromFile("isnotbookmarked.png");
                 viewModel.Categories_JsustSummary.Where(G => G.Id == category.Id).First().IsBookmerked = false;
             }
 
