@@ -12,7 +12,7 @@ namespace ZenveRia.View;
 public partial class RiskPage : ContentPage
 {
 	/// <summary>
-	/// Receives the vm model from the caller and makes it the binding context; the tap handlers
+	/// Receives the view model from the caller and makes it the binding context; the tap handlers
 	/// below cast BindingContext back to RiskViewModel.
 	/// </summary>
 	public RiskPage(RiskViewModel riskViewModel)
